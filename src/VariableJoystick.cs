@@ -8,3 +8,11 @@ public enum AxisOptions { Both, Horizontal, Vertical }
 public enum AxisOptionsBrake { Both, Horizontal, Vertical }
 
 public enum JoystickType { Fixed, Floating, Dynamic }
+
+/// <summary>
+/// The stick of JoystickPlayerExample: adds nothing to Joystick.
+/// </summary>
+public class VariableJoystick : Joystick
+{
+
+}
