@@ -136,23 +136,31 @@ namespace UnityEngine
             return hitInfo.collider != null;
         }
 
-        /// <summary>Distance along the ray to the triangle (Moller-Trumbore), or -1 when it misses.</summary>
+        /// <summary>Distance along the ray to the triangle (Moller-Trumbore, in doubles), or -1 when it misses.</summary>
         static float Intersect(Ray ray, Vector3 a, Vector3 b, Vector3 c)
         {
-            const float tolerance = 1e-5f;
-            Vector3 ab = b - a;
-            Vector3 ac = c - a;
-            Vector3 p = Vector3.Cross(ray.direction, ac);
-            float det = Vector3.Dot(ab, p);
-            if (Math.Abs(det) < 1e-12f)
+            const double tolerance = 1e-9;
+            double[] d = Doubles(ray.direction);
+            double[] ab = Doubles(b - a);
+            double[] ac = Doubles(c - a);
+            double[] s = Doubles(ray.origin - a);
+            double[] p = Cross(d, ac);
+            double det = Dot(ab, p);
+            if (Math.Abs(det) < 1e-15)
                 return -1;
-            Vector3 s = ray.origin - a;
-            float u = Vector3.Dot(s, p) / det;
-            Vector3 q = Vector3.Cross(s, ab);
-            float v = Vector3.Dot(ray.direction, q) / det;
+            double[] q = Cross(s, ab);
+            double u = Dot(s, p) / det;
+            double v = Dot(d, q) / det;
             if (u < -tolerance || v < -tolerance || u + v > 1 + tolerance)
                 return -1;
-            return Vector3.Dot(ac, q) / det;
+            return (float)(Dot(ac, q) / det);
+        }
+
+        static double[] Doubles(Vector3 v) { return new double[] { v.x, v.y, v.z }; }
+        static double Dot(double[] a, double[] b) { return a[0] * b[0] + a[1] * b[1] + a[2] * b[2]; }
+        static double[] Cross(double[] a, double[] b)
+        {
+            return new[] { a[1] * b[2] - a[2] * b[1], a[2] * b[0] - a[0] * b[2], a[0] * b[1] - a[1] * b[0] };
         }
     }
 }
