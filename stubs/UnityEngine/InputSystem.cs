@@ -9,17 +9,16 @@ namespace UnityEngine.InputSystem
 {
     public class InputActionMap
     {
-        public string name { get; }
         readonly List<InputAction> actions = new List<InputAction>();
 
+        /// <summary>The map's name is only the asset's label here.</summary>
         public InputActionMap(string name)
         {
-            this.name = name;
         }
 
         public InputAction AddAction(string name, string binding = null)
         {
-            InputAction action = new InputAction(name);
+            InputAction action = new InputAction();
             if (binding != null)
                 action.bindings.Add((binding, 1f));
             actions.Add(action);
@@ -43,22 +42,19 @@ namespace UnityEngine.InputSystem
     {
         internal static readonly List<InputAction> all = new List<InputAction>();
 
-        public string name { get; }
-        public bool enabled { get; internal set; }
+        internal bool enabled;
         public event Action<CallbackContext> performed;
         public event Action<CallbackContext> canceled;
         /// <summary>Key paths such as "&lt;Keyboard&gt;/w", each with the value it gives while held.</summary>
         internal readonly List<(string path, float value)> bindings = new List<(string path, float value)>();
 
-        internal InputAction(string name)
+        internal InputAction()
         {
-            this.name = name;
             all.Add(this);
         }
 
         public struct CallbackContext
         {
-            public InputAction action;
         }
 
         /// <summary>Binds a composite: "1DAxis" with a Negative (-1) and a Positive (+1) part.</summary>
@@ -99,9 +95,9 @@ namespace UnityEngine.InputSystem
                 float before = action.Value(k => k == key ? !Input.pressed.Contains(key) : Input.pressed.Contains(k));
                 float now = action.Value(Input.pressed.Contains);
                 if (now != 0 && now != before)
-                    action.performed?.Invoke(new CallbackContext { action = action });
+                    action.performed?.Invoke(new CallbackContext());
                 else if (now == 0 && before != 0)
-                    action.canceled?.Invoke(new CallbackContext { action = action });
+                    action.canceled?.Invoke(new CallbackContext());
             }
         }
     }
