@@ -85,17 +85,27 @@ public class car : MonoBehaviour
         FR_wheel_collider.steerAngle = steer;
         FL_wheel_collider.steerAngle = steer;
         // FWD and RWD are checked separately, so both true gives AWD. When a flag is cleared, that
-        // axle's motorTorque is never reset here and keeps its last value.
+        // axle's motorTorque is set to zero.
         if (FWD)
         {
             FR_wheel_collider.motorTorque = accel;
             FL_wheel_collider.motorTorque = accel;
 
         }
+        else
+        {
+            FR_wheel_collider.motorTorque = 0;
+            FL_wheel_collider.motorTorque = 0;
+        }
         if (RWD)
         {
             RR_wheel_collider.motorTorque = accel;
             RL_wheel_collider.motorTorque = accel;
+        }
+        else
+        {
+            RR_wheel_collider.motorTorque = 0;
+            RL_wheel_collider.motorTorque = 0;
         }
 
         FR_wheel_collider.brakeTorque = thisfrontbrake;
@@ -165,9 +175,10 @@ public class car : MonoBehaviour
         car_collider.SetActive(false);//path disturbing.
         float floor_point = get_floor_point();
         car_collider.SetActive(true);
-        // Velocity is cleared before the teleport so the car does not keep its old motion. Angular
-        // velocity is left as it is.
+        // Velocity and angular velocity are cleared before the teleport so the car does not keep its
+        // old motion.
         car_collider.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 0); //reset velocity
+        car_collider.GetComponent<Rigidbody>().angularVelocity = new Vector3(0, 0, 0);
         // The car is dropped from CG_height plus 0.5 m above the floor hit, at the world origin,
         // facing +z.
         car_collider.transform.position = new Vector3(0, CG_height + 0.500f + floor_point, 0);//move up car by CG_height+α(α==0.5)

@@ -16,6 +16,8 @@ public class mesh_generator : MonoBehaviour
     void Awake()
     {
         mesh = new Mesh();
+        // 32-bit indices let a grid hold more than 65535 vertices.
+        mesh.indexFormat = UnityEngine.Rendering.IndexFormat.UInt32;
         GetComponent<MeshFilter>().mesh = mesh;
         update_mesh();
     }
@@ -135,10 +137,9 @@ public class mesh_generator : MonoBehaviour
     public void get_resolution(string String)
     {
         int temp;
-        if (int.TryParse(String, out temp))
+        if (int.TryParse(String, out temp) && temp > 0)
         {
-            // Takes effect only on the next rebuild; zero makes the position and uv division by
-            // resolution invalid.
+            // Takes effect only on the next rebuild.
             resolution = temp;
 
         }

@@ -1,5 +1,6 @@
 using System.Net.Sockets;
 using System;
+using System.Globalization;
 
 using UnityEngine;
 using UnityEngine.UI;
@@ -64,6 +65,8 @@ public class recorder : MonoBehaviour
         // rendered frame, so the frame rate sets the time between recorded samples.
         QualitySettings.vSyncCount = 0;
         Application.targetFrameRate = targetFPS;
+        // The arrays take the frame count set in the inspector.
+        change_frame_amount(frames.ToString());
     }
 
     // Update is called once per frame
@@ -124,14 +127,16 @@ public class recorder : MonoBehaviour
     }
 
     /// <summary>
-    /// The arrays are reallocated to the new length, so any recorded take is discarded. Non-numeric
-    /// input leaves both the count and the data unchanged.
+    /// The arrays are reallocated to the new length, so any recorded take is discarded and a take in
+    /// progress restarts from frame 0. Input that is not a number above zero leaves both the count
+    /// and the data unchanged.
     /// </summary>
     public void change_frame_amount(string String)
     {
-        if (int.TryParse(String, out int i))
+        if (int.TryParse(String, out int i) && i > 0)
         {
             frames = i;
+            frame_count = 0;
             FR_wheel_collider_pos = new Vector3[frames]; 
             FR_wheel_collider_rot = new Vector3[frames];
             FL_wheel_collider_pos = new Vector3[frames]; 
@@ -159,56 +164,56 @@ public class recorder : MonoBehaviour
     string string_frame_data (int frame)
     {
         string message = (
-        FR_wheel_collider_pos[frame].x.ToString() + "," + 
-        FR_wheel_collider_pos[frame].y.ToString() + "," + 
-        FR_wheel_collider_pos[frame].z.ToString() + "," + 
-        FR_wheel_collider_rot[frame].x.ToString() + "," + 
-        FR_wheel_collider_rot[frame].y.ToString() + "," + 
-        FR_wheel_collider_rot[frame].z.ToString() + "," +
+        FR_wheel_collider_pos[frame].x.ToString(CultureInfo.InvariantCulture) + "," + 
+        FR_wheel_collider_pos[frame].y.ToString(CultureInfo.InvariantCulture) + "," + 
+        FR_wheel_collider_pos[frame].z.ToString(CultureInfo.InvariantCulture) + "," + 
+        FR_wheel_collider_rot[frame].x.ToString(CultureInfo.InvariantCulture) + "," + 
+        FR_wheel_collider_rot[frame].y.ToString(CultureInfo.InvariantCulture) + "," + 
+        FR_wheel_collider_rot[frame].z.ToString(CultureInfo.InvariantCulture) + "," +
 
-        FL_wheel_collider_pos[frame].x.ToString() + "," + 
-        FL_wheel_collider_pos[frame].y.ToString() + "," + 
-        FL_wheel_collider_pos[frame].z.ToString() + "," + 
-        FL_wheel_collider_rot[frame].x.ToString() + "," + 
-        FL_wheel_collider_rot[frame].y.ToString() + "," + 
-        FL_wheel_collider_rot[frame].z.ToString() + "," +
+        FL_wheel_collider_pos[frame].x.ToString(CultureInfo.InvariantCulture) + "," + 
+        FL_wheel_collider_pos[frame].y.ToString(CultureInfo.InvariantCulture) + "," + 
+        FL_wheel_collider_pos[frame].z.ToString(CultureInfo.InvariantCulture) + "," + 
+        FL_wheel_collider_rot[frame].x.ToString(CultureInfo.InvariantCulture) + "," + 
+        FL_wheel_collider_rot[frame].y.ToString(CultureInfo.InvariantCulture) + "," + 
+        FL_wheel_collider_rot[frame].z.ToString(CultureInfo.InvariantCulture) + "," +
 
-        RR_wheel_collider_pos[frame].x.ToString() + "," + 
-        RR_wheel_collider_pos[frame].y.ToString() + "," + 
-        RR_wheel_collider_pos[frame].z.ToString() + "," + 
-        RR_wheel_collider_rot[frame].x.ToString() + "," + 
-        RR_wheel_collider_rot[frame].y.ToString() + "," + 
-        RR_wheel_collider_rot[frame].z.ToString() + "," +
+        RR_wheel_collider_pos[frame].x.ToString(CultureInfo.InvariantCulture) + "," + 
+        RR_wheel_collider_pos[frame].y.ToString(CultureInfo.InvariantCulture) + "," + 
+        RR_wheel_collider_pos[frame].z.ToString(CultureInfo.InvariantCulture) + "," + 
+        RR_wheel_collider_rot[frame].x.ToString(CultureInfo.InvariantCulture) + "," + 
+        RR_wheel_collider_rot[frame].y.ToString(CultureInfo.InvariantCulture) + "," + 
+        RR_wheel_collider_rot[frame].z.ToString(CultureInfo.InvariantCulture) + "," +
 
-        RL_wheel_collider_pos[frame].x.ToString() + "," + 
-        RL_wheel_collider_pos[frame].y.ToString() + "," + 
-        RL_wheel_collider_pos[frame].z.ToString() + "," + 
-        RL_wheel_collider_rot[frame].x.ToString() + "," + 
-        RL_wheel_collider_rot[frame].y.ToString() + "," + 
-        RL_wheel_collider_rot[frame].z.ToString() + "," +
+        RL_wheel_collider_pos[frame].x.ToString(CultureInfo.InvariantCulture) + "," + 
+        RL_wheel_collider_pos[frame].y.ToString(CultureInfo.InvariantCulture) + "," + 
+        RL_wheel_collider_pos[frame].z.ToString(CultureInfo.InvariantCulture) + "," + 
+        RL_wheel_collider_rot[frame].x.ToString(CultureInfo.InvariantCulture) + "," + 
+        RL_wheel_collider_rot[frame].y.ToString(CultureInfo.InvariantCulture) + "," + 
+        RL_wheel_collider_rot[frame].z.ToString(CultureInfo.InvariantCulture) + "," +
 
-        Body_collider_pos[frame].x.ToString() + "," + 
-        Body_collider_pos[frame].y.ToString() + "," + 
-        Body_collider_pos[frame].z.ToString() + "," + 
-        Body_collider_rot[frame].x.ToString() + "," + 
-        Body_collider_rot[frame].y.ToString() + "," + 
-        Body_collider_rot[frame].z.ToString() + "," +
+        Body_collider_pos[frame].x.ToString(CultureInfo.InvariantCulture) + "," + 
+        Body_collider_pos[frame].y.ToString(CultureInfo.InvariantCulture) + "," + 
+        Body_collider_pos[frame].z.ToString(CultureInfo.InvariantCulture) + "," + 
+        Body_collider_rot[frame].x.ToString(CultureInfo.InvariantCulture) + "," + 
+        Body_collider_rot[frame].y.ToString(CultureInfo.InvariantCulture) + "," + 
+        Body_collider_rot[frame].z.ToString(CultureInfo.InvariantCulture) + "," +
 
-        FR_caliper_rot[frame].x.ToString() + "," + 
-        FR_caliper_rot[frame].y.ToString() + "," + 
-        FR_caliper_rot[frame].z.ToString() + "," +
+        FR_caliper_rot[frame].x.ToString(CultureInfo.InvariantCulture) + "," + 
+        FR_caliper_rot[frame].y.ToString(CultureInfo.InvariantCulture) + "," + 
+        FR_caliper_rot[frame].z.ToString(CultureInfo.InvariantCulture) + "," +
 
-        FL_caliper_rot[frame].x.ToString() + "," + 
-        FL_caliper_rot[frame].y.ToString() + "," + 
-        FL_caliper_rot[frame].z.ToString() + "," +
+        FL_caliper_rot[frame].x.ToString(CultureInfo.InvariantCulture) + "," + 
+        FL_caliper_rot[frame].y.ToString(CultureInfo.InvariantCulture) + "," + 
+        FL_caliper_rot[frame].z.ToString(CultureInfo.InvariantCulture) + "," +
 
-        RR_caliper_rot[frame].x.ToString() + "," + 
-        RR_caliper_rot[frame].y.ToString() + "," + 
-        RR_caliper_rot[frame].z.ToString() + "," +
+        RR_caliper_rot[frame].x.ToString(CultureInfo.InvariantCulture) + "," + 
+        RR_caliper_rot[frame].y.ToString(CultureInfo.InvariantCulture) + "," + 
+        RR_caliper_rot[frame].z.ToString(CultureInfo.InvariantCulture) + "," +
 
-        RL_caliper_rot[frame].x.ToString() + "," + 
-        RL_caliper_rot[frame].y.ToString() + "," + 
-        RL_caliper_rot[frame].z.ToString() + "|"
+        RL_caliper_rot[frame].x.ToString(CultureInfo.InvariantCulture) + "," + 
+        RL_caliper_rot[frame].y.ToString(CultureInfo.InvariantCulture) + "," + 
+        RL_caliper_rot[frame].z.ToString(CultureInfo.InvariantCulture) + "|"
         );
         
         return message;
@@ -283,7 +288,7 @@ public class recorder : MonoBehaviour
                 float size = ground.GetComponent<mesh_generator>().size;
                 // The request is "size,resolution" followed by "T". The "T" tells this request
                 // apart from frame data and from the "X" end marker.
-                String message = size.ToString() + "," + resolution.ToString() + "T";
+                String message = size.ToString(CultureInfo.InvariantCulture) + "," + resolution.ToString() + "T";
 
                 Debug.Log(message);
                 
@@ -307,12 +312,17 @@ public class recorder : MonoBehaviour
                 float[] mesh_data = new float[(int)Mathf.Pow(resolution+1, 2)];
                 // The reply may arrive split across any number of reads. The parse state
                 // (String_Data, data_index) therefore lives outside the loop, so a number cut
-                // between two reads is joined. Reading stops only at an 'X'. If the server never
-                // sends one, Read blocks here.
+                // between two reads is joined. Reading stops at an 'X'. If the server closes the
+                // connection first, the ground is left unchanged; if it neither closes nor sends an
+                // 'X', Read blocks here.
                 while (recieving_data == true)
                 {
                     data = new Byte[16384];
                     int bytes = stream.Read(data, 0, data.Length);
+                    if (bytes == 0)
+                    {
+                        return;
+                    }
                     responseData = System.Text.Encoding.UTF8.GetString(data, 0, bytes);
                     for (int j = 0; j < responseData.Length; j++)
                     {   
@@ -324,7 +334,7 @@ public class recorder : MonoBehaviour
                             if (this_char == ',')
                             {
                                 //Setting the number between two {} seprator to main data aaray
-                                if (data_index < mesh_data.Length && float.TryParse(String_Data, out float val))
+                                if (data_index < mesh_data.Length && float.TryParse(String_Data, NumberStyles.Float, CultureInfo.InvariantCulture, out float val))
                                 {
                                     mesh_data[data_index] = val;
                                 }

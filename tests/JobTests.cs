@@ -119,6 +119,7 @@ public class JobTests
         Assert.Equal("2000", Do("get RR_wheel_collider WheelCollider.brakeTorque"));
         Assert.Equal("40", Do("get FR_wheel_collider WheelCollider.steerAngle"));
         Assert.Equal("300", Do("get RL_wheel_collider WheelCollider.motorTorque"));
+        Assert.Equal("0", Do("call car car.change_transmission 1", "frame", "get FR_wheel_collider WheelCollider.motorTorque"));
         Assert.Equal("1200", Do("call car car.change_Weight 1200", "get car_collider Rigidbody.mass"));
     }
 

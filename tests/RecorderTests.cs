@@ -1,12 +1,15 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using UnityEngine;
 using Xunit;
 using static Start;
 
@@ -158,6 +161,61 @@ public class RecorderTests : IDisposable
         Do("call ground mesh_generator.get_resolution 4", "call recorder recorder.get_terrain_data");
         Assert.Equal(1.5f, Numbers("get ground MeshFilter.mesh.vertices")[12 * 3 + 1]);
         Assert.Equal("0,2.5,0", Do("get car_collider Transform.position"));
+    }
+
+    [Fact]
+    public void Terrain_request_ends_with_the_ground_unchanged_when_the_server_closes_before_X()
+    {
+        Task.Run(() =>
+        {
+            using TcpClient client = listener.AcceptTcpClient();
+            client.GetStream().Read(new byte[64], 0, 64);
+            client.GetStream().Write(Encoding.UTF8.GetBytes("0,1,"));
+        });
+        Scene();
+        Connect(port);
+        Do("call ground mesh_generator.get_resolution 4");
+        Assert.True(Task.Run(() => Do("call recorder recorder.get_terrain_data")).Wait(10000));
+        Assert.Equal("36", Do("get ground MeshFilter.mesh.vertices.Length"));
+    }
+
+    [Fact]
+    public void Numbers_on_the_wire_keep_the_point_in_a_comma_locale()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            File.Delete("animation.csv");
+            RunServer();
+            Scene();
+            Connect(port);
+            Do("call recorder recorder.change_frame_amount 1", "call recorder recorder.start_recording", "frame", "call recorder recorder.send_animation");
+            Do("call ground mesh_generator.get_resolution 4", "call recorder recorder.get_terrain_data");
+            Assert.Equal(42, File.ReadAllLines("animation.csv").Single().Split(',').Length);
+            Assert.Equal(0.5f, Numbers("get ground MeshFilter.mesh.vertices")[6 * 3 + 1]);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
+    public void Frame_amount_set_in_the_inspector_sizes_the_take()
+    {
+        Scene();
+        recorder wired = Engine.Find("recorder").GetComponent<recorder>();
+        GameObject inspected = new GameObject("inspected");
+        inspected.SetActive(false);
+        recorder copy = inspected.AddComponent<recorder>();
+        foreach (FieldInfo field in typeof(recorder).GetFields())
+            field.SetValue(copy, field.GetValue(wired));
+        copy.frames = 601;
+        inspected.SetActive(true);
+        copy.start_recording();
+        Do("frame 601");
+        Assert.Equal("REC", copy.record_button_text.text);
     }
 
     [Fact]

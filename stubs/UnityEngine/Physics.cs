@@ -11,6 +11,7 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
+        public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1;
         public Vector3 centerOfMass { get; set; }
 
@@ -80,6 +81,7 @@ namespace UnityEngine
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public int[] triangles { get; set; } = new int[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
+        public Rendering.IndexFormat indexFormat { get; set; }
 
         public void Clear()
         {
@@ -162,5 +164,10 @@ namespace UnityEngine
         {
             return new[] { a[1] * b[2] - a[2] * b[1], a[2] * b[0] - a[0] * b[2], a[0] * b[1] - a[1] * b[0] };
         }
+    }
+
+    namespace Rendering
+    {
+        public enum IndexFormat { UInt16, UInt32 }
     }
 }
