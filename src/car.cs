@@ -212,12 +212,12 @@ public class car : MonoBehaviour
     }
 
     //------setup manager
-    public void change_RR_radius(string String)
+    public void change_RR_radius(string text)
     {
         // Setup handlers share one pattern: input that fails to parse is ignored and the current
         // value is kept. Values are taken as entered, with no range check.
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue / 1000);
             // The panel takes millimetres and the collider takes metres. A value of 350 gives a
@@ -229,10 +229,10 @@ public class car : MonoBehaviour
             RL_wheel_mesh.transform.localScale = scale;
         }
     }
-    public void change_FR_radius(string String)
+    public void change_FR_radius(string text)
     {
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue / 1000);
             // The front radius also sets the height in resize_box_collider, but the box is not
@@ -244,47 +244,47 @@ public class car : MonoBehaviour
             FL_wheel_mesh.transform.localScale = scale;
         }
     }
-    public void change_brake_force_FR(string String)
+    public void change_brake_force_FR(string text)
     {
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue);
             maxBrake_FR = thisValue;
         }
     }
-    public void change_brake_force_RR(string String)
+    public void change_brake_force_RR(string text)
     {
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue);
             maxBrake_RR = thisValue;
         }
     }
 
-    public void change_handbrake_force(string String)
+    public void change_handbrake_force(string text)
     {
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue);
             maxHandbrake = thisValue;
         }
     }
-    public void change_steering_angle(string String)
+    public void change_steering_angle(string text)
     {
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue);
             maxSteeringAngle = thisValue;
         }
     }
-    public void change_engine_torque(string String)
+    public void change_engine_torque(string text)
     {
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue);
             maxTorque = thisValue;
@@ -292,10 +292,10 @@ public class car : MonoBehaviour
     }
 
     //四輪分
-    public void change_forward_extremum_slip(string String)
+    public void change_forward_extremum_slip(string text)
     {
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue);
             // WheelFrictionCurve is a struct, so the whole curve is copied from FR, one field is
@@ -314,10 +314,10 @@ public class car : MonoBehaviour
             RL_wheel_collider.forwardFriction = new_fric;
         }
     }
-    public void change_forward_extremum_value(string String)
+    public void change_forward_extremum_value(string text)
     {
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue);
             WheelFrictionCurve new_fric = new WheelFrictionCurve();
@@ -332,10 +332,10 @@ public class car : MonoBehaviour
             RL_wheel_collider.forwardFriction = new_fric;
         }
     }
-    public void change_forward_asymptote_slip(string String)
+    public void change_forward_asymptote_slip(string text)
     {
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue);
             WheelFrictionCurve new_fric = new WheelFrictionCurve();
@@ -350,10 +350,10 @@ public class car : MonoBehaviour
             RL_wheel_collider.forwardFriction = new_fric;
         }
     }
-    public void change_forward_asymptote_value(string String)
+    public void change_forward_asymptote_value(string text)
     {
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue);
             WheelFrictionCurve new_fric = new WheelFrictionCurve();
@@ -368,10 +368,10 @@ public class car : MonoBehaviour
             RL_wheel_collider.forwardFriction = new_fric;
         }
     }
-    public void change_forward_stifness(string String)
+    public void change_forward_stifness(string text)
     {
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue);
             WheelFrictionCurve new_fric = new WheelFrictionCurve();
@@ -391,10 +391,10 @@ public class car : MonoBehaviour
     /// <summary>
     /// The same copy-and-replace applies to the sideways curve, again taken from FR.
     /// </summary>
-    public void change_sideway_extremum_slip(string String)
+    public void change_sideway_extremum_slip(string text)
     {
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue);
             WheelFrictionCurve new_fric = new WheelFrictionCurve();
@@ -409,10 +409,10 @@ public class car : MonoBehaviour
             RL_wheel_collider.sidewaysFriction = new_fric;
         }
     }
-    public void change_sideway_extremum_value(string String)
+    public void change_sideway_extremum_value(string text)
     {
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue);
             WheelFrictionCurve new_fric = new WheelFrictionCurve();
@@ -427,10 +427,10 @@ public class car : MonoBehaviour
             RL_wheel_collider.sidewaysFriction = new_fric;
         }
     }
-    public void change_sideway_asymptote_slip(string String)
+    public void change_sideway_asymptote_slip(string text)
     {
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue);
             WheelFrictionCurve new_fric = new WheelFrictionCurve();
@@ -445,10 +445,10 @@ public class car : MonoBehaviour
             RL_wheel_collider.sidewaysFriction = new_fric;
         }
     }
-    public void change_sideway_asymptote_value(string String)
+    public void change_sideway_asymptote_value(string text)
     {
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue);
             WheelFrictionCurve new_fric = new WheelFrictionCurve();
@@ -463,10 +463,10 @@ public class car : MonoBehaviour
             RL_wheel_collider.sidewaysFriction = new_fric;
         }
     }
-    public void change_sideway_stifness(string String)
+    public void change_sideway_stifness(string text)
     {
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue);
             WheelFrictionCurve new_fric = new WheelFrictionCurve();
@@ -481,19 +481,19 @@ public class car : MonoBehaviour
             RL_wheel_collider.sidewaysFriction = new_fric;
         }
     }
-    public void change_Weight(string String)
+    public void change_Weight(string text)
     {
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue);
             car_collider.GetComponent<Rigidbody>().mass = thisValue;
         }
     }
-    public void change_suspension_travel_FR(string String)
+    public void change_suspension_travel_FR(string text)
     {
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue);
             // Travel is entered in mm and stored in m.
@@ -501,10 +501,10 @@ public class car : MonoBehaviour
             FL_wheel_collider.suspensionDistance = thisValue / 1000;
         }
     }
-    public void change_suspension_travel_RR(string String)
+    public void change_suspension_travel_RR(string text)
     {
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue);
             RR_wheel_collider.suspensionDistance = thisValue / 1000;
@@ -512,10 +512,10 @@ public class car : MonoBehaviour
         }
     }
 
-    public void change_spring_FR(string String)
+    public void change_spring_FR(string text)
     {
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue);
             // JointSpring is a struct, so it is rebuilt from the current one. The front axle
@@ -528,10 +528,10 @@ public class car : MonoBehaviour
             FL_wheel_collider.suspensionSpring = spring_setting;
         }
     }
-    public void change_spring_RR(string String)
+    public void change_spring_RR(string text)
     {
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue);
             JointSpring spring_setting = new JointSpring();
@@ -542,10 +542,10 @@ public class car : MonoBehaviour
             RL_wheel_collider.suspensionSpring = spring_setting;
         }
     }
-    public void change_damper_FR(string String)
+    public void change_damper_FR(string text)
     {
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue);
             JointSpring spring_setting = new JointSpring();
@@ -556,10 +556,10 @@ public class car : MonoBehaviour
             FL_wheel_collider.suspensionSpring = spring_setting;
         }
     }
-    public void change_damper_RR(string String)
+    public void change_damper_RR(string text)
     {
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             Debug.Log(thisValue);
             JointSpring spring_setting = new JointSpring();
@@ -573,15 +573,15 @@ public class car : MonoBehaviour
     /// <summary>
     /// Dropdown index: 0 is both axles driven, 1 is rear only, and any other value is front only.
     /// </summary>
-    public void change_transmission(int int32)
+    public void change_transmission(int index)
     {
-        Debug.Log(int32);
-        if (int32 == 0)
+        Debug.Log(index);
+        if (index == 0)
         {
             FWD = true;
             RWD = true;
         }
-        else if (int32 == 1)
+        else if (index == 1)
         {
             FWD = false;
             RWD = true;
@@ -592,12 +592,12 @@ public class car : MonoBehaviour
             RWD = false;
         }
     }
-    public void Change_CG_height(string String)
+    public void Change_CG_height(string text)
     {
         
-        Debug.Log(String);
+        Debug.Log(text);
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             // CG height is entered in mm. Changing it rebuilds the collider, but reset_position
             // also reads it for the drop height.
@@ -605,30 +605,30 @@ public class car : MonoBehaviour
             resize_box_collider();
         }
     }
-    public void Change_ground_clearance(string String)
+    public void Change_ground_clearance(string text)
     {
 
-        Debug.Log(String);
+        Debug.Log(text);
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             ground_clearance = thisValue / 1000;
             resize_box_collider();
         }
     }
 
-    public void Change_weight_distribution(float single)
+    public void Change_weight_distribution(float value)
     {
-        Debug.Log(single);
+        Debug.Log(value);
         // The slider value is inverted here, so 30 from the slider stores a front share of 70.
-        weight_distribution = 100-single;
+        weight_distribution = 100-value;
         resize_box_collider();
     }
-    public void Change_wheelbase(string String)
+    public void Change_wheelbase(string text)
     {
-        Debug.Log(String);
+        Debug.Log(text);
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             wheelbase = thisValue / 1000;
             // The wheels are moved first, then the body is resized, so both use the new geometry.
@@ -636,22 +636,22 @@ public class car : MonoBehaviour
             resize_box_collider();
         }
     }
-    public void Change_front_track(string String)
+    public void Change_front_track(string text)
     {
-        Debug.Log(String);
+        Debug.Log(text);
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             front_track = thisValue/1000;
             move_wheel_colliders();
             resize_box_collider();
         }
     }
-    public void Change_rear_track(string String)
+    public void Change_rear_track(string text)
     {
-        Debug.Log(String);
+        Debug.Log(text);
         float thisValue;
-        if (float.TryParse(String, out thisValue))
+        if (float.TryParse(text, out thisValue))
         {
             rear_track = thisValue/1000;
             move_wheel_colliders();

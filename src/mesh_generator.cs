@@ -134,10 +134,10 @@ public class mesh_generator : MonoBehaviour
 
     }
 
-    public void get_resolution(string String)
+    public void get_resolution(string text)
     {
         int temp;
-        if (int.TryParse(String, out temp) && temp > 0)
+        if (int.TryParse(text, out temp) && temp > 0)
         {
             // Takes effect only on the next rebuild.
             resolution = temp;
@@ -146,10 +146,10 @@ public class mesh_generator : MonoBehaviour
 
     }
 
-    public void get_size(string String)
+    public void get_size(string text)
     {
         float temp;
-        if (float.TryParse(String, out temp))
+        if (float.TryParse(text, out temp))
         {
             size = temp;
 

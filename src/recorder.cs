@@ -131,9 +131,9 @@ public class recorder : MonoBehaviour
     /// progress restarts from frame 0. Input that is not a number above zero leaves both the count
     /// and the data unchanged.
     /// </summary>
-    public void change_frame_amount(string String)
+    public void change_frame_amount(string text)
     {
-        if (int.TryParse(String, out int i) && i > 0)
+        if (int.TryParse(text, out int i) && i > 0)
         {
             frames = i;
             frame_count = 0;
@@ -420,23 +420,23 @@ public class recorder : MonoBehaviour
         }
     }
 
-    public void get_hostname(string String)
+    public void get_hostname(string text)
     {
-        IP = String;
+        IP = text;
     }
 
-    public void get_port(string String)
+    public void get_port(string text)
     {
         int i;
-        if (int.TryParse(String, out i))
+        if (int.TryParse(text, out i))
         {   
             port = i;
         }
     }
 
-    public void change_frame_rate(string String)
+    public void change_frame_rate(string text)
     {
-        if (int.TryParse(String, out int i))
+        if (int.TryParse(text, out int i))
         {   
             targetFPS = i;
             Application.targetFrameRate = targetFPS;
