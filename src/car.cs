@@ -59,7 +59,7 @@ public class car : MonoBehaviour
         Set_wheel_meshes();
     }
 
-    void Go(float accel, float steer, float brake, bool h)
+    void Go(float accel, float steer, float brake, bool handbrake)
     {
         // Throttle is squared while its sign is kept, giving a softer response near zero. Example:
         // 0.5 gives 0.25*500 = 125 Nm, and -0.5 gives -125 Nm. The input is not clamped, so 2
@@ -116,7 +116,7 @@ public class car : MonoBehaviour
 
         // This must come after the service brake lines: the handbrake overwrites the rear brake
         // torque instead of adding to it.
-        if (h)
+        if (handbrake)
         {
             RL_wheel_collider.brakeTorque = maxHandbrake;
             RR_wheel_collider.brakeTorque = maxHandbrake;

@@ -413,10 +413,10 @@ public class recorder : MonoBehaviour
             connection_text.text = "Connected to " + IP;
             is_connected = true;
         }
-        catch (SocketException ArgumentNullException)
+        catch (SocketException Error)
         {
             connection_text.text = "connection failed";
-            Debug.Log(ArgumentNullException);
+            Debug.Log(Error);
         }
     }
 
