@@ -57,8 +57,8 @@ public class mesh_generator : MonoBehaviour
 
                 // Positions span size/1000 units centred on the origin; size 10 gives -0.005 to
                 // 0.005.
-                float X = ((float)j * (size / 1000f)) / resolution - (size / 2000f);
-                float Y = ((float)i * (size / 1000f)) / resolution - (size / 2000f);
+                float X = (j * (size / 1000f)) / resolution - (size / 2000f);
+                float Y = (i * (size / 1000f)) / resolution - (size / 2000f);
                 float Z = Zposes[vertices_id];
                 // Stored as [column, row], so generate_triangles reads i as the column and j as
                 // the row.

@@ -236,7 +236,6 @@ public class recorder : MonoBehaviour
                 {
                     String message = string_frame_data(i);
 
-                    data = new Byte[System.Text.Encoding.UTF8.GetByteCount(message)];
                     data = System.Text.Encoding.UTF8.GetBytes(message);
                     
                     // send the message to unity server.
@@ -255,7 +254,6 @@ public class recorder : MonoBehaviour
                 
                 // message asking for data on surface.
                 String send_message = "X";
-                data = new Byte[System.Text.Encoding.UTF8.GetByteCount(send_message)];
                 data = System.Text.Encoding.UTF8.GetBytes(send_message);
                 
                 stream = client.GetStream();
@@ -292,7 +290,6 @@ public class recorder : MonoBehaviour
 
                 Debug.Log(message);
                 
-                data = new Byte[System.Text.Encoding.UTF8.GetByteCount(message)];
                 data = System.Text.Encoding.UTF8.GetBytes(message);
                 
                 // send the message to unity server.
